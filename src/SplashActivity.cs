@@ -1,0 +1,71 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using static Java.Net.Proxy;
+
+namespace TELTAVIK
+{
+    /// <summary>
+    /// NoHistory drops the splash from the back stack, so returning from the main screen does not
+    /// show it again.
+    /// </summary>
+    [Activity(Label = "正品鉴", Theme = "@style/MyTheme.Splash", MainLauncher = true, NoHistory = true)]
+    public class SplashActivity : Activity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+        }
+        protected override void OnResume()
+        {
+            base.OnResume();
+            if (config.ggsatus)
+            {
+                // The flag is cleared before the wait starts, so a second resume during the delay
+                // does not queue another launch.
+                if (config.ztsatus) { 
+                    config.ztsatus = false;
+                    System.Threading.Tasks.Task t = new System.Threading.Tasks.Task(() =>
+                    {
+                        SimulateStartuo();
+                    });
+                    
+                    t.Start();
+                }
+
+            }
+            else
+            {
+                this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+            }
+        }
+        /// <summary>
+        /// Runs on a background task; after the three-second delay it starts the main screen from
+        /// that thread.
+        /// </summary>
+        async void SimulateStartuo()
+        {
+            await System.Threading.Tasks.Task.Delay(3000);
+            this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+        }
+
+        /// <summary>
+        /// Back opens the main screen instead of closing the splash.
+        /// </summary>
+        public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode == Keycode.Back)
+            {
+                this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+                return true;
+            }
+            else return base.OnKeyDown(keyCode, e);
+
+        }
+
+    }
+}
