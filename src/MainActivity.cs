@@ -61,6 +61,7 @@ namespace TELTAVIK
             map.Add("use_speedy_classloader", true);
             map.Add("use_dexloader_service", true);
             QbSdk.InitTbsSettings(map);
+            QbSdk.SetTbsListener(new TbsListener());
 
             // PreInit runs only while the X5 core is not yet initialised; InitX5Environment below
             // runs on every create.
