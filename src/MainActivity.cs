@@ -217,15 +217,16 @@ namespace TELTAVIK
                 }
                 else
                 {
-                    // On cancel both callbacks get null. They are not cleared here, so a later
-                    // result for the same request code reaches the same callback again.
+                    // On cancel both callbacks get null and are cleared, as in the OK branch.
                     if (null != uploadMessage)
                     {
                         uploadMessage.OnReceiveValue(null);
+                        uploadMessage = null;
                     }
                     if (null != uploadMessageAboveL)
                     {
                         uploadMessageAboveL.OnReceiveValue(null);
+                        uploadMessageAboveL = null;
                     }
                     Android.Widget.Toast.MakeText(this, "未选择任何文件...", Android.Widget.ToastLength.Long).Show();
                 }
@@ -424,7 +425,7 @@ namespace TELTAVIK
                 MainActivity.uploadMessage = valueCallback;
                 OpenImageChooserActivity();
             }
-            public bool onShowFileChooser(WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams)
+            public override bool OnShowFileChooser(WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams)
             {
                 MainActivity.uploadMessageAboveL = filePathCallback;
                 OpenImageChooserActivity();
