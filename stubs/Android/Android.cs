@@ -1,6 +1,5 @@
 // Stand-in for Mono.Android: the Android types and members the app uses. What the phone shows is
 // printed through Host; starting and finishing activities goes through Host's back stack.
-using System.Reflection;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Content.PM;

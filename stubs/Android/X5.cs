@@ -49,14 +49,24 @@ namespace Com.Tencent.Smtt.Sdk
             void OnViewInitFinished(bool p0);
         }
 
+        static IDictionary<string, Java.Lang.Object> settings;
+        static ITbsListener listener;
+
         public static int TbsSdkVersion => 44286;
 
         public static bool IsTbsCoreInited { get; private set; }
 
-        public static void InitTbsSettings(IDictionary<string, Java.Lang.Object> settings) =>
+        public static void InitTbsSettings(IDictionary<string, Java.Lang.Object> map)
+        {
+            settings = map;
             Host.Print("X5 settings: " + string.Join(", ", settings.Select(s => s.Key + "=" + s.Value)));
+        }
 
-        public static void SetTbsListener(ITbsListener listener) => Host.Print("X5 listener: " + listener?.GetType().Name);
+        public static void SetTbsListener(ITbsListener tbsListener)
+        {
+            listener = tbsListener;
+            Host.Print("X5 listener: " + listener?.GetType().Name);
+        }
 
         public static void PreInit(Context context, IPreInitCallback callback) => Init("X5 PreInit", callback);
 
