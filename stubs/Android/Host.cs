@@ -138,42 +138,35 @@ public static class Host
         lock (gate) Top?.OnKeyDown(Keycode.Back, new KeyEvent());
     }
 
-    /// <summary>The page navigates to url: the client may take it, else the WebView loads it.</summary>
-    public static void Tap(string url)
+    /// <summary>The user acts on the page once it is on screen: while the splash shows, wait for it (5 s at most).</summary>
+    static void OnPage(Action<WebView> action)
     {
+        for (int i = 0; i < 100 && Web == null && Top != null; i++) Thread.Sleep(50);
         lock (gate)
         {
             WebView web = Web;
-            if (!web.WebViewClient.ShouldOverrideUrlLoading(web, new Page(url))) web.LoadUrl(url);
+            if (web == null) Print("no page on screen");
+            else action(web);
         }
     }
 
-    public static void Progress(int newProgress)
-    {
-        lock (gate) Web.WebChromeClient.OnProgressChanged(Web, newProgress);
-    }
+    /// <summary>The page navigates to url: the client may take it, else the WebView loads it.</summary>
+    public static void Tap(string url) =>
+        OnPage(web => { if (!web.WebViewClient.ShouldOverrideUrlLoading(web, new Page(url))) web.LoadUrl(url); });
 
-    public static void Title(string title)
-    {
-        lock (gate) Web.WebChromeClient.OnReceivedTitle(Web, title);
-    }
+    public static void Progress(int newProgress) => OnPage(web => web.WebChromeClient.OnProgressChanged(web, newProgress));
 
-    public static void Ssl()
-    {
-        lock (gate) Web.WebViewClient.OnReceivedSslError(Web, new Page(Web.Url), new Page(Web.Url));
-    }
+    public static void Title(string title) => OnPage(web => web.WebChromeClient.OnReceivedTitle(web, title));
+
+    public static void Ssl() => OnPage(web => web.WebViewClient.OnReceivedSslError(web, new Page(web.Url), new Page(web.Url)));
 
     /// <summary>The page's file input is tapped; what the page receives is printed.</summary>
-    public static void Upload()
-    {
-        lock (gate) Web.WebChromeClient.OnShowFileChooser(Web, new Page(Web.Url), new WebChromeClient.FileChooserParams());
-    }
+    public static void Upload() =>
+        OnPage(web => web.WebChromeClient.OnShowFileChooser(web, new Page(web.Url), new WebChromeClient.FileChooserParams()));
 
     /// <summary>The page asks for camera or microphone resources from origin.</summary>
-    public static void WebPermission(string origin, params string[] resources)
-    {
-        lock (gate) Web.WebChromeClient.OnPermissionRequest(new Page(origin, resources));
-    }
+    public static void WebPermission(string origin, params string[] resources) =>
+        OnPage(web => web.WebChromeClient.OnPermissionRequest(new Page(origin, resources)));
 
     /// <summary>The page's side of a request: its navigation, SSL error, file input or permission request.</summary>
     class Page : Java.Lang.Object, IWebResourceRequest, ISslErrorHandler, ISslError, IValueCallback, IPermissionRequest
