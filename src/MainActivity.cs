@@ -341,14 +341,15 @@ namespace TELTAVIK
                 #endregion
             }
             /// <summary>
-            /// Cancel aborts the load of the page that failed its certificate check.
+            /// Cancel aborts the load of the page that failed its certificate check, and secure pages
+            /// load no insecure resources afterwards.
             /// </summary>
             public override void OnReceivedSslError(WebView view, Com.Tencent.Smtt.Export.External.Interfaces.ISslErrorHandler handler, Com.Tencent.Smtt.Export.External.Interfaces.ISslError error)
             {
                 handler.Cancel();
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 {
-                    view.Settings.MixedContentMode = 0; //兼容http和https
+                    view.Settings.MixedContentMode = 1; //https页面不加载http资源
                 }
             }
         }

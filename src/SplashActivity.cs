@@ -45,12 +45,12 @@ namespace TELTAVIK
         }
         /// <summary>
         /// Runs on a background task; after the three-second delay it starts the main screen from
-        /// that thread.
+        /// that thread, unless Back has opened it already.
         /// </summary>
         async void SimulateStartuo()
         {
             await System.Threading.Tasks.Task.Delay(3000);
-            this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+            if (config.ggsatus) this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
         }
 
         /// <summary>

@@ -36,12 +36,14 @@ public class LaunchTests
     public void BackOnTheSplashOpensTheMainScreenAtOnce()
     {
         config.ggsatus = true;
-        config.ztsatus = false;
+        config.ztsatus = true;
         Host.Launch(typeof(MainActivity).Assembly);
         Assert.IsType<SplashActivity>(Host.Top);
         Host.Back();
         Assert.IsType<MainActivity>(Host.Top);
         Assert.Contains("finish SplashActivity", Host.Log);
+        Thread.Sleep(3500);
+        Assert.Single(Host.Log, "start MainActivity");
     }
 
     [Fact]

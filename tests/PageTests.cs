@@ -64,6 +64,7 @@ public class PageTests
         LaunchTests.Start();
         Host.Ssl();
         Assert.Equal("SSL error: load of https://portal.example/index.asp cancelled", Host.Log.Last());
+        Assert.Equal(1, Host.Web.Settings.MixedContentMode);
     }
 
     [Fact]

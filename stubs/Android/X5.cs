@@ -96,7 +96,7 @@ namespace Com.Tencent.Smtt.Sdk
         public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
         public bool UseWideViewPort { get; set; }
         public bool LoadWithOverviewMode { get; set; }
-        public int MixedContentMode { get; set; }
+        public int MixedContentMode { get; set; } = 1;
 
         public void SetAppCacheEnabled(bool flag) => appCacheEnabled = flag;
         public void SetSupportMultipleWindows(bool support) => supportMultipleWindows = support;
