@@ -31,7 +31,7 @@ namespace TELTAVIK
                     config.ztsatus = false;
                     System.Threading.Tasks.Task t = new System.Threading.Tasks.Task(() =>
                     {
-                        SimulateStartuo();
+                        SimulateStartup();
                     });
                     
                     t.Start();
@@ -47,7 +47,7 @@ namespace TELTAVIK
         /// Runs on a background task; after the three-second delay it starts the main screen from
         /// that thread, unless Back has opened it already.
         /// </summary>
-        async void SimulateStartuo()
+        async void SimulateStartup()
         {
             await System.Threading.Tasks.Task.Delay(3000);
             if (config.ggsatus) this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
