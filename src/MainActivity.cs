@@ -77,8 +77,8 @@ namespace TELTAVIK
             Window.SetFormat(Format.Translucent);
 
 
-            config.ztsatus = true;
-            config.ggsatus = false;
+            config.canStartWait = true;
+            config.showSplash = false;
             // The version name (not the numeric version code) is shown in the toast and appended
             // to the user agent.
             string VersionCode = this.PackageManager.GetPackageInfo(this.PackageName, 0).VersionName;

@@ -23,12 +23,12 @@ namespace TELTAVIK
         protected override void OnResume()
         {
             base.OnResume();
-            if (config.ggsatus)
+            if (config.showSplash)
             {
                 // The flag is cleared before the wait starts, so a second resume during the delay
                 // does not queue another launch.
-                if (config.ztsatus) { 
-                    config.ztsatus = false;
+                if (config.canStartWait) { 
+                    config.canStartWait = false;
                     System.Threading.Tasks.Task t = new System.Threading.Tasks.Task(() =>
                     {
                         SimulateStartup();
@@ -50,7 +50,7 @@ namespace TELTAVIK
         async void SimulateStartup()
         {
             await System.Threading.Tasks.Task.Delay(3000);
-            if (config.ggsatus) this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+            if (config.showSplash) this.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
         }
 
         /// <summary>

@@ -5,8 +5,8 @@ namespace TELTAVIK
     /// </summary>
     public class config
     {
-        public static bool ggsatus = true;
-        public static bool ztsatus = true;
+        public static bool showSplash = true;
+        public static bool canStartWait = true;
     }
 
 }

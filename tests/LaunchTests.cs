@@ -10,7 +10,7 @@ public class LaunchTests
     /// <summary>Launches the app with the splash's quick path, as after the first main screen.</summary>
     public static MainActivity Start()
     {
-        config.ggsatus = false;
+        config.showSplash = false;
         Host.Launch(typeof(MainActivity).Assembly);
         return Assert.IsType<MainActivity>(Host.Top);
     }
@@ -18,8 +18,8 @@ public class LaunchTests
     [Fact]
     public void SplashGivesWayToTheMainScreenAfterThreeSecondsThenGoesStraightOn()
     {
-        config.ggsatus = true;
-        config.ztsatus = true;
+        config.showSplash = true;
+        config.canStartWait = true;
         Stopwatch clock = Stopwatch.StartNew();
         Host.Launch(typeof(MainActivity).Assembly);
         Assert.IsType<SplashActivity>(Host.Top);
@@ -35,8 +35,8 @@ public class LaunchTests
     [Fact]
     public void BackOnTheSplashOpensTheMainScreenAtOnce()
     {
-        config.ggsatus = true;
-        config.ztsatus = true;
+        config.showSplash = true;
+        config.canStartWait = true;
         Host.Launch(typeof(MainActivity).Assembly);
         Assert.IsType<SplashActivity>(Host.Top);
         Host.Back();
