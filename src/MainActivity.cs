@@ -81,13 +81,13 @@ namespace TELTAVIK
             config.showSplash = false;
             // The version name (not the numeric version code) is shown in the toast and appended
             // to the user agent.
-            string VersionCode = this.PackageManager.GetPackageInfo(this.PackageName, 0).VersionName;
-            Toast.MakeText(this, "当前版本:" + VersionCode, ToastLength.Long).Show();
+            string versionName = this.PackageManager.GetPackageInfo(this.PackageName, 0).VersionName;
+            Toast.MakeText(this, "当前版本:" + versionName, ToastLength.Long).Show();
             webviewMain.RequestFocusFromTouch();
 
             WebSettings webSetting = webviewMain.Settings;
             //动态获取apk版本
-            webSetting.UserAgentString = webSetting.UserAgentString + "MicroMessenger/8.0.23.2160(0x28001751) ZPJWebView/" + VersionCode;
+            webSetting.UserAgentString = webSetting.UserAgentString + "MicroMessenger/8.0.23.2160(0x28001751) ZPJWebView/" + versionName;
             webSetting.JavaScriptEnabled = true;
             webSetting.DatabaseEnabled = false;//api("20.2")移除Database API 设置。直接赋值false完全不使用数据库存储，还不影响正常的内核存储功能
             webSetting.SetAppCacheEnabled(false);
