@@ -12,13 +12,8 @@ using Com.Tencent.Smtt.Sdk;
 
 using Java.Lang;
 
-using TELTAVIK;
 using Android.Graphics;
-using Android.Text;
-using Android.Content.Res;
-using Android.Util;
 using Android;
-using Android.Icu.Text;
 
 namespace TELTAVIK
 {

@@ -286,9 +286,3 @@ namespace Android.Net
         public override string ToString() => text;
     }
 }
-
-// Namespaces that only a using of the app names.
-namespace Android.Text { public class TextUtils { } }
-namespace Android.Util { public class Log { } }
-namespace Android.Content.Res { public class Resources { } }
-namespace Android.Icu.Text { public class SimpleDateFormat { } }

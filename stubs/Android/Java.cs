@@ -1,5 +1,4 @@
-// Stand-in for the Java side of Mono.Android: Java.Lang.Object, the base of every Java type, and the
-// one Java.Net type that a using of the app names.
+// Stand-in for the Java side of Mono.Android: Java.Lang.Object, the base of every Java type.
 namespace Java.Lang
 {
     public class Object
@@ -12,9 +11,4 @@ namespace Java.Lang
         public override string ToString() =>
             value is Object[] items ? "[" + string.Join(", ", (IEnumerable<Object>)items) + "]" : value?.ToString() ?? base.ToString();
     }
-}
-
-namespace Java.Net
-{
-    public class Proxy { }
 }
